@@ -17,7 +17,7 @@ namespace winpcap_install
             /// Either way, ensure it's in the correct start mode and then try to
             /// start it. It will fail if it's already started.
             string npf_path = @"SYSTEM\CurrentControlSet\services\NPF";
-            string script = @"C:\Windows\system32\sc.exe";
+            string script = System.Environment.GetEnvironmentVariable("SC_EXE") ?? @"C:\Windows\system32\sc.exe";
             // Opening the key writable needs administrator rights; a null key means the service is
             // not registered yet.
             using (var key = Registry.LocalMachine.OpenSubKey(npf_path, true)) {
