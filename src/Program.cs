@@ -27,7 +27,7 @@ namespace winpcap_install
                         StartInfo =
                         {
                             FileName = script,
-                            Arguments = string.Format("create NPF binPath= system32\\drivers\\npf.sys type= kernel start= auto"),
+                            Arguments = "create NPF binPath= system32\\drivers\\npf.sys type= kernel start= auto",
                             UseShellExecute = false,
                             CreateNoWindow = true,
                             WindowStyle = ProcessWindowStyle.Hidden,
@@ -51,7 +51,7 @@ namespace winpcap_install
                     StartInfo =
                     {
                         FileName = script,
-                        Arguments = string.Format("start npf"),
+                        Arguments = "start npf",
                         UseShellExecute = false,
                         CreateNoWindow = true,
                         WindowStyle = ProcessWindowStyle.Hidden,
