@@ -17,7 +17,7 @@ namespace winpcap_install
             /// Either way, ensure it's in the correct start mode and then try to
             /// start it. It will fail if it's already started.
             string npf_path = @"SYSTEM\CurrentControlSet\services\NPF";
-            string script = System.Environment.GetEnvironmentVariable("SC_EXE") ?? @"C:\Windows\system32\sc.exe";
+            string sc_exe = System.Environment.GetEnvironmentVariable("SC_EXE") ?? @"C:\Windows\system32\sc.exe";
             // Opening the key writable needs administrator rights; a null key means the service is
             // not registered yet.
             using (var key = Registry.LocalMachine.OpenSubKey(npf_path, true)) {
@@ -26,7 +26,7 @@ namespace winpcap_install
                     {
                         StartInfo =
                         {
-                            FileName = script,
+                            FileName = sc_exe,
                             Arguments = "create NPF binPath= system32\\drivers\\npf.sys type= kernel start= auto",
                             UseShellExecute = false,
                             CreateNoWindow = true,
@@ -50,7 +50,7 @@ namespace winpcap_install
                 {
                     StartInfo =
                     {
-                        FileName = script,
+                        FileName = sc_exe,
                         Arguments = "start npf",
                         UseShellExecute = false,
                         CreateNoWindow = true,
